@@ -124,4 +124,68 @@ namespace UmamusumeSkulls.Tests
             Assert.Equal(1, TimesLogged("[Warning:Umamusume Skulls] Model 'Vivlos' missing from the bundle."));
         }
     }
+
+    public class RocketTests : PluginTest
+    {
+        /// <summary>
+        /// A shot whose mesh sits on a child two units up.
+        /// </summary>
+        private static Grenade Fire(bool rocket, float scale = 0.5f)
+        {
+            var shot = new GameObject("Shot");
+            shot.transform.localScale = Vector3.one * scale;
+            GameObject body = Child(shot, "Body");
+            body.transform.localPosition = new Vector3(0f, 2f, 0f);
+            body.AddComponent<MeshRenderer>();
+            Grenade grenade = shot.AddComponent<Grenade>();
+            grenade.rocket = rocket;
+            return grenade;
+        }
+
+        [Fact]
+        public void ARocketCarriesItsModelSizedLikeTheSkullsOverItsMeshAndKeepsItsMaterials()
+        {
+            Load(() => { Skull(ItemType.SkullBlue, 2f); Skull(ItemType.SkullRed, 3f); });
+            Grenade rocket = Fire(true);
+            Time.Frame(0.01f);
+            Transform model = Model(rocket.gameObject), body = rocket.transform.Find("Body");
+
+            Assert.Same(rocket.transform, model.parent);
+            AssertNear(new Vector3(-85f, 180f, 0f), model.localRotation.eulerAngles);
+            AssertNear(Vector3.one * (0.3485f * 2f * 1.8f / 0.5f), model.localScale);
+            AssertNear(body.position, model.position);
+            Assert.False(body.GetComponent<MeshRenderer>().enabled);
+            foreach (Renderer r in rocket.GetComponentsInChildren<Renderer>(true)) r.gameObject.AddComponent<TextureOverWatch>();
+            Time.Frame(0.01f);
+            Assert.Null(model.GetComponent<TextureOverWatch>());
+            Assert.Equal("OguriCap", ModelName(rocket.gameObject));
+        }
+
+        [Fact]
+        public void ASceneLoadForgetsTheSkullScale()
+        {
+            Load(() => Skull(ItemType.SkullBlue, 2f));
+            Load(() => { });
+            Grenade rocket = Fire(true, 1f);
+            Time.Frame(0.01f);
+            AssertNear(Vector3.one * (0.3485f * 5.4f * 1.8f), Model(rocket.gameObject).localScale);
+        }
+
+        [Fact]
+        public void GrenadesRocketsWithNothingToHideAndRocketsWhileTheSwapIsOffAreLeftAlone()
+        {
+            Load(() => { });
+            Grenade grenade = Fire(false), hidden = Fire(true);
+            hidden.GetComponentInChildren<MeshRenderer>().enabled = false;
+            Time.Frame(0.01f);
+            Assert.All(new[] { grenade, hidden }, g => Assert.Null(Model(g.gameObject)));
+            Set("swapRocket", false);
+            Grenade off = Fire(true);
+            Time.Frame(0.01f);
+
+            Assert.Null(Model(off.gameObject));
+            Assert.True(grenade.GetComponentInChildren<MeshRenderer>().enabled);
+            Assert.True(off.GetComponentInChildren<MeshRenderer>().enabled);
+        }
+    }
 }
