@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -186,6 +189,144 @@ namespace UmamusumeSkulls.Tests
             Assert.Null(Model(off.gameObject));
             Assert.True(grenade.GetComponentInChildren<MeshRenderer>().enabled);
             Assert.True(off.GetComponentInChildren<MeshRenderer>().enabled);
+        }
+    }
+
+    public class PickupLineTests : PluginTest
+    {
+        private static AudioSource Voice() => Object.FindObjectsOfType<AudioSource>(true).SingleOrDefault(s => s.name == "UmamusumeSkullVoice");
+
+        [Fact]
+        public void PickingUpASwappedItemPlaysItsLineUntilHalfASecondAfterItsEnd()
+        {
+            GameObject skull = null, torch = null;
+            Load(() => { skull = Skull(ItemType.SkullBlue); torch = Item(ItemType.Torch); });
+            skull.transform.position = new Vector3(1f, 2f, 3f);
+            skull.GetComponent<ItemIdentifier>().PickUp();
+            AudioSource voice = Voice();
+
+            Assert.Equal("VerxinaPickup", voice.clip.name);
+            AssertNear(new Vector3(1f, 2f, 3f), voice.transform.position);
+            Assert.Equal(0f, voice.spatialBlend);
+            Assert.Equal("SFX", voice.outputAudioMixerGroup.name);
+            Assert.True(voice.isPlaying);
+            Time.Frame(2.4f);
+            Assert.NotNull(Voice());
+            Time.Frame(0.2f);
+            Assert.Null(Voice());
+            torch.GetComponent<ItemIdentifier>().PickUp();
+            Assert.Null(Voice().outputAudioMixerGroup);
+        }
+
+        [Fact]
+        public void NoLineWhenLinesAreOffTheSwapIsOffOrTheClipIsMissing()
+        {
+            GameObject blue = null, red = null, torch = null;
+            Load(() => { blue = Skull(ItemType.SkullBlue); red = Skull(ItemType.SkullRed); torch = Item(ItemType.Torch); });
+            Set("swapRed", false);
+            Set("torch", Character.Vivlos);
+            red.GetComponent<ItemIdentifier>().PickUp();
+            torch.GetComponent<ItemIdentifier>().PickUp();
+            Set("pickupLines", false);
+            blue.GetComponent<ItemIdentifier>().PickUp();
+
+            Assert.Null(Voice());
+        }
+    }
+
+    public class SettingsTests : PluginTest
+    {
+        [Fact]
+        public void ThePageShowsItsIconAndFieldsWithTheirStartValuesAndLabels()
+        {
+            Assert.Equal("com.example.umamusumeskulls", Page.guid);
+            Assert.Equal(64f, Page.image.rect.width);
+            Assert.Equal(64f, Page.image.rect.height);
+            Assert.Equal(new[]
+            {
+                "Swap Blue Skull: True", "Blue Skull: Verxina", "Swap Red Skull: True", "Red Skull: Gentildonna",
+                "Swap Torch: True", "Torch: TamamoCross", "Swap Rocket: False", "Rocket: Vodka (greyed)", "Enable Pickup Lines: True",
+            }, StartPage);
+            Assert.DoesNotContain("Vodka", StartLog);
+            TMP_Dropdown picker = Page.rootPanel.Open().GetComponentInChildren<TMP_Dropdown>();
+            Assert.Equal(Enum.GetValues(typeof(Character)).Length, picker.options.Count);
+            Assert.Equal("Admire Vega (Christmas)", picker.options[(int)Character.AdmireVega_46]);
+            Assert.Equal("Verxina", picker.options[(int)Character.Verxina]);
+        }
+
+        [Fact]
+        public void ChangesAreSavedUnderTheirKeys()
+        {
+            Set("blueSkull", Character.GoldShip_30);
+            Set("swapTorch", false);
+            string[] saved = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "config", "com.example.umamusumeskulls.cfg"));
+            Assert.Contains("blueSkull=GoldShip_30", saved);
+            Assert.Contains("swapTorch=False", saved);
+        }
+
+        [Fact]
+        public void PickingLoadsTheCharacterAndClearsEveryModelUntilTheNextSweep()
+        {
+            GameObject blue = null, red = null;
+            Load(() => { blue = Skull(ItemType.SkullBlue); red = Skull(ItemType.SkullRed); });
+            Set("blueSkull", Character.Vivlos_30);
+            Assert.Contains("Model 'Vivlos_30' missing", TakeLog());
+            Set("blueSkull", Character.GoldShip_30);
+            Assert.Null(Model(red));
+            Assert.True(blue.GetComponentInChildren<MeshRenderer>().enabled);
+            Time.Frame(0.5f);
+            Assert.Equal("GoldShip_30", ModelName(blue));
+            Assert.Equal("Gentildonna", ModelName(red));
+        }
+
+        [Fact]
+        public void ASwapTurnedOffGreysItsPickerAndLeavesItsItemsOriginalUntilTurnedOn()
+        {
+            GameObject blue = null, red = null;
+            Load(() => { blue = Skull(ItemType.SkullBlue); red = Skull(ItemType.SkullRed); });
+            TMP_Dropdown picker = Page.rootPanel.Open().GetComponentInChildren<TMP_Dropdown>();
+            Set("swapBlue", false);
+            Assert.False(picker.interactable);
+            Assert.Null(Model(red));
+            Time.Frame(0.5f);
+            Assert.Null(Model(blue));
+            Assert.Equal("Gentildonna", ModelName(red));
+            Set("swapBlue", true);
+            Assert.True(picker.interactable);
+            Time.Frame(0.5f);
+            Assert.Equal("Verxina", ModelName(blue));
+        }
+    }
+
+    public class WideDropdownTests : PluginTest
+    {
+        private static RectTransform ShowList(TMP_Dropdown dropdown)
+        {
+            dropdown.Show();
+            return (RectTransform)dropdown.transform.Find("Dropdown List");
+        }
+
+        [Fact]
+        public void ACharacterPickersListGrowsLeftwardToFitItsWidestLabel()
+        {
+            RectTransform list = ShowList(Page.rootPanel.Open().GetComponentInChildren<TMP_Dropdown>());
+
+            // 37 characters at the stand-in's 12 units each, and 24 of padding, from a 300-wide list.
+            Assert.Equal(300f - 468f, list.offsetMin.x);
+            Assert.Equal(300f, list.offsetMax.x);
+        }
+
+        [Fact]
+        public void ListsThatFitAndOtherDropdownsKeepTheirWidth()
+        {
+            TMP_Dropdown picker = Page.rootPanel.Open().GetComponentInChildren<TMP_Dropdown>();
+            ((RectTransform)picker.transform).offsetMax = new Vector2(1000f, 40f);
+            TMP_Dropdown plain = new GameObject("Plain", typeof(RectTransform)).AddComponent<TMP_Dropdown>();
+            ((RectTransform)plain.transform).offsetMax = new Vector2(100f, 40f);
+            plain.options.Add("A label much wider than its dropdown");
+
+            Assert.Equal(1000f, ShowList(picker).rect.width);
+            Assert.Equal(100f, ShowList(plain).rect.width);
         }
     }
 }
