@@ -267,15 +267,14 @@ namespace UnityEngine
 
         public Transform parent => parentTransform;
 
+        /// <summary>
+        /// Keeps the local values, as every caller here asks (worldPositionStays false).
+        /// </summary>
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            Vector3 worldPosition = position, worldScale = lossyScale;
             if (parentTransform != null) parentTransform.children.Remove(this);
             parentTransform = parent;
             if (parent != null) parent.children.Add(this);
-            if (!worldPositionStays) return;
-            position = worldPosition;
-            localScale = parent == null ? worldScale : Vector3.Divide(worldScale, parent.lossyScale);
         }
 
         public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);

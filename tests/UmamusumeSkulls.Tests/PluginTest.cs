@@ -34,7 +34,6 @@ namespace UmamusumeSkulls.Tests
             Console.SetOut(Output);
             string bundle = Path.Combine(AppContext.BaseDirectory, "umamusumeskulls");
             string config = Path.Combine(AppContext.BaseDirectory, "config");
-            if (Directory.Exists(config)) Directory.Delete(config, true);
             Directory.CreateDirectory(config);
             File.WriteAllLines(Path.Combine(config, "com.example.umamusumeskulls.cfg"), new[] { "swapRocket=False", "rocket=Vodka" });
             string[] assets = File.ReadAllLines(bundle).Where(l => !MissingAssets.Contains(l.Split(' ')[1])).ToArray();
