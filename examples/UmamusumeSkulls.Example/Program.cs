@@ -113,6 +113,7 @@ internal static class Program
     private static Grenade Fire(string name, bool rocket)
     {
         var shot = new GameObject(name);
+        shot.transform.position = new Vector3(0f, 1f, 1f);
         shot.transform.localScale = Vector3.one * 0.5f;
         shot.AddComponent<MeshRenderer>();
         Grenade grenade = shot.AddComponent<Grenade>();
@@ -140,7 +141,7 @@ internal static class Program
         Transform model = thing.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "UmamusumeSkull");
         string shown = model == null ? "original" : "model with materials " +
             string.Join(", ", model.GetComponentsInChildren<Renderer>(true).SelectMany(r => r.sharedMaterials).Select(m => m.name)) +
-            $", scale {model.localScale}";
+            $", scale {model.localScale}, at {model.position}";
         bool hidden = thing.GetComponentsInChildren<Renderer>(true).Any(r => !r.enabled);
         Console.WriteLine($"  {thing.name}: {shown}; own meshes {(hidden ? "hidden" : "shown")}");
     }

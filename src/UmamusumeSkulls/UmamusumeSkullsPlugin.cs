@@ -110,10 +110,15 @@ namespace UmamusumeSkulls
             bool found = false;
             foreach (Renderer r in renderers)
             {
+                // A disabled renderer reports empty bounds at the origin, so each is read while on.
+                bool enabled = r.enabled;
+                r.enabled = true;
+                Bounds rendererBounds = r.bounds;
+                r.enabled = enabled;
                 // The first renderer seeds the bounds. Encapsulating into default bounds would
                 // drag the box out to the world origin.
-                if (found) bounds.Encapsulate(r.bounds);
-                else { bounds = r.bounds; found = true; }
+                if (found) bounds.Encapsulate(rendererBounds);
+                else { bounds = rendererBounds; found = true; }
             }
             return found;
         }

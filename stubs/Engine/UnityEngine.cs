@@ -304,7 +304,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Any renderer that is no mesh renderer. Its bounds are a unit mesh's.
+    /// Any renderer that is no mesh renderer. Its bounds are a unit mesh's; a disabled one's are
+    /// empty, at the origin.
     /// </summary>
     public class Renderer : Component
     {
@@ -315,6 +316,7 @@ namespace UnityEngine
         {
             get
             {
+                if (!enabled) return default;
                 Vector3 size = transform.lossyScale;
                 return new Bounds(transform.position, new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z)));
             }
