@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using PluginConfig.API;
+using PluginConfig.API.Fields;
 using UnityEngine;
 
 namespace UmamusumeSkulls
@@ -21,16 +22,16 @@ namespace UmamusumeSkulls
         private const string IconResource = "UmamusumeSkulls.Resources.icon.png";
         private static PluginConfigurator configurator;
 
-        private static PluginConfig.API.Fields.BoolField swapBlue;
-        private static PluginConfig.API.Fields.BoolField swapRed;
-        private static PluginConfig.API.Fields.BoolField swapTorch;
-        private static PluginConfig.API.Fields.BoolField swapRocket;
-        private static PluginConfig.API.Fields.BoolField pickupLines;
+        private static BoolField swapBlue;
+        private static BoolField swapRed;
+        private static BoolField swapTorch;
+        private static BoolField swapRocket;
+        private static BoolField pickupLines;
 
-        private static PluginConfig.API.Fields.EnumField<Character> blueSkull;
-        private static PluginConfig.API.Fields.EnumField<Character> redSkull;
-        private static PluginConfig.API.Fields.EnumField<Character> torch;
-        private static PluginConfig.API.Fields.EnumField<Character> rocket;
+        private static EnumField<Character> blueSkull;
+        private static EnumField<Character> redSkull;
+        private static EnumField<Character> torch;
+        private static EnumField<Character> rocket;
 
         internal static bool BlueEnabled => swapBlue.value;
         internal static bool RedEnabled => swapRed.value;
@@ -77,21 +78,21 @@ namespace UmamusumeSkulls
             // Each swap toggle is created just before its picker, so the pair sits together in
             // panel order. The third argument is the key the saved value is stored under, so it
             // must stay stable and unique among these fields.
-            swapBlue = new PluginConfig.API.Fields.BoolField(panel, "Swap Blue Skull", "swapBlue", defaultValue: true);
-            blueSkull = new PluginConfig.API.Fields.EnumField<Character>(panel, "Blue Skull", "blueSkull", defaultValue: Character.Verxina);
+            swapBlue = new BoolField(panel, "Swap Blue Skull", "swapBlue", defaultValue: true);
+            blueSkull = new EnumField<Character>(panel, "Blue Skull", "blueSkull", defaultValue: Character.Verxina);
 
-            swapRed = new PluginConfig.API.Fields.BoolField(panel, "Swap Red Skull", "swapRed", defaultValue: true);
-            redSkull = new PluginConfig.API.Fields.EnumField<Character>(panel, "Red Skull", "redSkull", defaultValue: Character.Gentildonna);
+            swapRed = new BoolField(panel, "Swap Red Skull", "swapRed", defaultValue: true);
+            redSkull = new EnumField<Character>(panel, "Red Skull", "redSkull", defaultValue: Character.Gentildonna);
 
-            swapTorch = new PluginConfig.API.Fields.BoolField(panel, "Swap Torch", "swapTorch", defaultValue: true);
-            torch = new PluginConfig.API.Fields.EnumField<Character>(panel, "Torch", "torch", defaultValue: Character.TamamoCross);
+            swapTorch = new BoolField(panel, "Swap Torch", "swapTorch", defaultValue: true);
+            torch = new EnumField<Character>(panel, "Torch", "torch", defaultValue: Character.TamamoCross);
 
-            swapRocket = new PluginConfig.API.Fields.BoolField(panel, "Swap Rocket", "swapRocket", defaultValue: true);
-            rocket = new PluginConfig.API.Fields.EnumField<Character>(panel, "Rocket", "rocket", defaultValue: Character.OguriCap);
+            swapRocket = new BoolField(panel, "Swap Rocket", "swapRocket", defaultValue: true);
+            rocket = new EnumField<Character>(panel, "Rocket", "rocket", defaultValue: Character.OguriCap);
 
             // The pickup-lines toggle has no picker and gets no Link. Its handlers neither preload
             // nor clear anything.
-            pickupLines = new PluginConfig.API.Fields.BoolField(panel, "Enable Pickup Lines", "pickupLines", defaultValue: true);
+            pickupLines = new BoolField(panel, "Enable Pickup Lines", "pickupLines", defaultValue: true);
 
             // Link reads each toggle's current value for the picker's starting state. So it runs
             // only after both fields of the pair exist.
@@ -106,7 +107,7 @@ namespace UmamusumeSkulls
         /// state, and subscribes both change handlers. Call it once per pair, or each change will
         /// run the handlers more than once.
         /// </summary>
-        private static void Link(PluginConfig.API.Fields.BoolField toggle, PluginConfig.API.Fields.EnumField<Character> field)
+        private static void Link(BoolField toggle, EnumField<Character> field)
         {
             // Every picker gets the full label table. An enum member missing from DisplayNames
             // keeps the library's default label.

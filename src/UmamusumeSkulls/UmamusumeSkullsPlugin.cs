@@ -330,7 +330,7 @@ namespace UmamusumeSkulls
         /// type name from the model's renderers and, where one was removed, puts back the recorded
         /// materials.
         /// </summary>
-        private static System.Collections.IEnumerator KeepOwnMaterials(GameObject model)
+        private static IEnumerator KeepOwnMaterials(GameObject model)
         {
             Renderer[] renderers = model.GetComponentsInChildren<Renderer>(true);
             Material[][] original = new Material[renderers.Length][];
